@@ -1,0 +1,50 @@
+// Stand-in for the XNA Framework's storage device (Microsoft's XNA runs on Windows/DirectX only).
+// The device is always there and its guide completes at once; a container is a folder under the
+// user's home (~/.xna-storage/NAME), or under the folder named by the environment variable XNA_STORAGE.
+using System;
+using System.IO;
+using System.Threading;
+
+namespace Microsoft.Xna.Framework.Storage
+{
+    public class StorageDevice
+    {
+        public bool IsConnected { get { return true; } }
+
+        public static StorageDevice ShowStorageDeviceGuide() { return new StorageDevice(); }
+
+        public static IAsyncResult BeginShowStorageDeviceGuide(PlayerIndex player, AsyncCallback callback, object state)
+        {
+            IAsyncResult result = new Completed(state);
+            if (callback != null)
+                callback(result);
+            return result;
+        }
+
+        public static StorageDevice EndShowStorageDeviceGuide(IAsyncResult result) { return new StorageDevice(); }
+
+        public StorageContainer OpenContainer(string titleName)
+        {
+            string root = Environment.GetEnvironmentVariable("XNA_STORAGE");
+            if (string.IsNullOrEmpty(root))
+                root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".xna-storage");
+            return new StorageContainer(Directory.CreateDirectory(Path.Combine(root, titleName)).FullName);
+        }
+
+        class Completed : IAsyncResult
+        {
+            public Completed(object state) { AsyncState = state; }
+            public object AsyncState { get; private set; }
+            public WaitHandle AsyncWaitHandle { get { return new ManualResetEvent(true); } }
+            public bool CompletedSynchronously { get { return true; } }
+            public bool IsCompleted { get { return true; } }
+        }
+    }
+
+    public class StorageContainer
+    {
+        public string Path { get; private set; }
+
+        internal StorageContainer(string path) { Path = path; }
+    }
+}
