@@ -125,8 +125,12 @@ namespace Bubblezoid
             }
 
             // Reload HighScores
+#if XBOX
+            menu.Get360Scores();
+#else
             menu.GetHostIP();
             menu.GetWebScores();
+#endif
         }
     }
 }

@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework.Storage;
 using System.Diagnostics;
 using System.IO;
 
-namespace Bubblezoid360
+namespace Bubblezoid
 {
     public class Menu
     {
@@ -282,7 +282,7 @@ namespace Bubblezoid360
                         bRightPressed = false;
                 }
             }
-            else if (!bShowRules && !bShowScores)
+            else if (!bShowRules && !bShowScores && initials == null)
             {
                 if (gs.ThumbSticks.Left.Y > 0.5f || gs.DPad.Up == ButtonState.Pressed)
                 {
@@ -454,7 +454,7 @@ namespace Bubblezoid360
         {
             titleFont.DrawString(new Vector2(400 - titleFont.MeasureString("TOP 10 HIGHSCORES").Width / 2, 85), "TOP 10 HIGHSCORES", Color.WhiteSmoke);
 
-            if (!bFetchingScores)
+            if (bFetchingScores)
             {
                 scoresFont.DrawString(new Vector2(220, scoresPosY), "Accessing scores database..", Color.White);
             }
@@ -739,8 +739,7 @@ namespace Bubblezoid360
                        
             GameSaveRequested = true;
 
-            if (storageDevice == null)
-                result = StorageDevice.BeginShowStorageDeviceGuide(PlayerIndex.One, null, null);
+            result = StorageDevice.BeginShowStorageDeviceGuide(PlayerIndex.One, null, null);
         }
 
         private void CheckForDevice()
