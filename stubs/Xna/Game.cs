@@ -158,7 +158,8 @@ namespace Microsoft.Xna.Framework
             }
 
             protected override void OnMouseMove(MouseEventArgs e) { SetMouse(e); }
-            protected override void OnMouseDown(MouseEventArgs e) { bLeftDown |= e.Button == MouseButtons.Left; SetMouse(e); }
+            // A click brings the window the keyboard, as a window manager would
+            protected override void OnMouseDown(MouseEventArgs e) { Activate(); bLeftDown |= e.Button == MouseButtons.Left; SetMouse(e); }
             protected override void OnMouseUp(MouseEventArgs e) { bLeftDown &= e.Button != MouseButtons.Left; SetMouse(e); }
             protected override void OnMouseWheel(MouseEventArgs e) { wheel += e.Delta; SetMouse(e); }
 
