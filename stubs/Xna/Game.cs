@@ -119,6 +119,8 @@ namespace Microsoft.Xna.Framework
         {
             readonly Game game;
             readonly Timer timer = new Timer();
+            readonly System.Diagnostics.Stopwatch clock = new System.Diagnostics.Stopwatch();
+            TimeSpan due;
             internal bool bActive = true;
             int wheel;
             bool bLeftDown;
@@ -133,9 +135,20 @@ namespace Microsoft.Xna.Framework
                 DoubleBuffered = true;
                 Activated += delegate { bActive = true; };
                 Deactivate += delegate { bActive = false; };
-                timer.Interval = 16;
-                timer.Tick += delegate { game.Tick(); Invalidate(); };
-                Shown += delegate { timer.Start(); };
+                // A frame is due every 1/60 s of the clock; late frames catch up, a few at a time
+                timer.Interval = 1;
+                timer.Tick += delegate
+                {
+                    if (clock.Elapsed < due)
+                        return;
+                    for (int n = 0; n < 4 && clock.Elapsed >= due; n++)
+                    {
+                        due += frameTime;
+                        game.Tick();
+                    }
+                    Invalidate();
+                };
+                Shown += delegate { clock.Start(); timer.Start(); };
                 FormClosed += delegate { timer.Stop(); };
             }
 
