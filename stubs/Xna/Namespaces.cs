@@ -1,5 +1,6 @@
-// The game imports these XNA namespaces but calls nothing in them; each holds one empty type so
-// that the namespace exists.
+// Stand-in for the XNA Framework's GamerServices and Media namespaces (Microsoft's XNA runs on
+// Windows/DirectX only). The game imports them but calls nothing in them, so each holds one empty
+// type, only so that the namespace exists.
 namespace Microsoft.Xna.Framework.GamerServices
 {
     internal class Unused { }
