@@ -89,17 +89,18 @@ namespace Bubblezoid.Tests
         public void CheckboxTurnsTheWaterEffectOnAndOff()
         {
             Game1 game = Play.NewGame();
-            Rectangle leftStrip = new Rectangle(0, 0, 150, 600);
+            // Either side of the menu items, above the checkbox
+            Rectangle left = new Rectangle(0, 0, 240, 540), right = new Rectangle(560, 0, 240, 540);
 
             Play.Click(game, 770, 570);
             Assert.True(Game1.bUseShader);
             // The bubbles rise from below the screen
             Play.Frames(game, 300);
-            Assert.True(Play.Marks(game, leftStrip) > 0);
+            Assert.True(Play.Marks(game, left) + Play.Marks(game, right) > 0);
 
             Play.Click(game, 770, 570);
             Assert.False(Game1.bUseShader);
-            Assert.Equal(0, Play.Marks(game, leftStrip));
+            Assert.Equal(0, Play.Marks(game, left) + Play.Marks(game, right));
         }
 
         [Fact]
