@@ -77,7 +77,7 @@ namespace Bubblezoid.Tests
         }
 
         // How many pixels of the screen in this area differ from the colour of its first pixel
-        public static int Marks(Game1 game, Rectangle area)
+        public static int Marks(Rectangle area)
         {
             Bitmap screen = Game1.Graphics.GraphicsDevice.BackBuffer;
             Color plain = screen.GetPixel(area.X, area.Y);

@@ -154,7 +154,7 @@ namespace Microsoft.Xna.Framework
 
             protected override void OnPaint(PaintEventArgs e)
             {
-                if (game.graphics.GraphicsDevice != null)
+                if (game.Device != null)
                     e.Graphics.DrawImageUnscaled(game.Device.BackBuffer, 0, 0);
             }
 

@@ -15,10 +15,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         public static IAsyncResult BeginShowStorageDeviceGuide(PlayerIndex player, AsyncCallback callback, object state)
         {
-            IAsyncResult result = new Completed(state);
-            if (callback != null)
-                callback(result);
-            return result;
+            return new Completed(state);
         }
 
         public static StorageDevice EndShowStorageDeviceGuide(IAsyncResult result) { return new StorageDevice(); }

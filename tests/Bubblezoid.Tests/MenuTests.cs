@@ -20,7 +20,7 @@ namespace Bubblezoid.Tests
             Assert.Equal(Game1.GameState.stopped, Game1.gameState);
             Assert.True(Play.Field<Cue>(Game1.SoundManager, "musicCue").IsPlaying);
             // The six items are drawn down the middle of the screen
-            Assert.True(Play.Marks(game, new Rectangle(300, 225, 200, 220)) > 1000);
+            Assert.True(Play.Marks(new Rectangle(300, 225, 200, 220)) > 1000);
         }
 
         [Fact]
@@ -96,11 +96,11 @@ namespace Bubblezoid.Tests
             Assert.True(Game1.bUseShader);
             // The bubbles rise from below the screen
             Play.Frames(game, 300);
-            Assert.True(Play.Marks(game, left) + Play.Marks(game, right) > 0);
+            Assert.True(Play.Marks(left) + Play.Marks(right) > 0);
 
             Play.Click(game, 770, 570);
             Assert.False(Game1.bUseShader);
-            Assert.Equal(0, Play.Marks(game, left) + Play.Marks(game, right));
+            Assert.Equal(0, Play.Marks(left) + Play.Marks(right));
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace Bubblezoid.Tests
         {
             Game1 game = Play.NewGame();
             Rectangle hud = new Rectangle(690, 60, 100, 200);
-            Assert.Equal(0, Play.Marks(game, hud));
+            Assert.Equal(0, Play.Marks(hud));
 
             Play.Click(game, MenuTests.x, MenuTests.difficultyY);
             Play.Click(game, MenuTests.x, MenuTests.startY);
@@ -61,7 +61,7 @@ namespace Bubblezoid.Tests
             Assert.Equal(48, Game1.Level.ball.Count);
             Assert.Equal(8, Game1.Level.ballLauncher.ballsLeft);
             // Score, next ball and balls left
-            Assert.True(Play.Marks(game, hud) > 500);
+            Assert.True(Play.Marks(hud) > 500);
         }
 
         [Fact]

@@ -47,7 +47,7 @@ namespace Bubblezoid.Tests
             Assert.Equal(10, Game1.menu.highscores.Count);
             Assert.Equal(500, Game1.menu.highscores[9].score);
             // The table is drawn, each score in its container
-            Assert.True(Play.Marks(game, new Rectangle(150, 191, 50, 20)) > 0);
+            Assert.True(Play.Marks(new Rectangle(150, 191, 50, 20)) > 0);
 
             Play.Press(game, Keys.Right, Keys.Down, Keys.Right);
             Assert.Equal(1, Game1.menu.scoresGametype);
