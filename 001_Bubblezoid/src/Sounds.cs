@@ -91,6 +91,8 @@ namespace Bubblezoid
                 else
                     CheckPCInput();
             }
+
+            audioEngine.Update();
         }
 
         private void CheckXBoxInput()

@@ -1,4 +1,5 @@
 using System.Drawing;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
@@ -240,6 +241,8 @@ namespace Bubblezoid.Tests
 
             Play.Mouse(game, 400, 300, false, -120);
             Assert.Equal(volume - 0.05f, Game1.SoundManager.musicVolume, 3);
+            // The audio engine is updated, so the music plays at that volume
+            Assert.Equal(Game1.SoundManager.musicVolume, Play.Field<AudioCategory>(Game1.SoundManager, "music").Volume);
             Play.Mouse(game, 400, 300, false, 0);
             Assert.Equal(volume, Game1.SoundManager.musicVolume, 3);
         }
