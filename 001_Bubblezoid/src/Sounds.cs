@@ -21,7 +21,7 @@ namespace Bubblezoid
 
         GamePadState gs;
 
-        float lastScrollValue = 1.0f;
+        float lastScrollValue = 0.0f;
         MouseState ms;
 
         public Sounds()
