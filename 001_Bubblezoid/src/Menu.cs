@@ -807,6 +807,7 @@ namespace Bubblezoid
             }
             reader.Close();
             stream.Close();
+            container.Dispose();
 
             if (Game1.bCheckHighscore)
                 CheckHighscore();
@@ -910,6 +911,7 @@ namespace Bubblezoid
 
             writer.Close();
             stream.Close();
+            container.Dispose();
             Get360Scores();
         }
     }

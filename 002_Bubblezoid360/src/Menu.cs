@@ -673,6 +673,7 @@ namespace Bubblezoid
 
             streamReader.Close();
             fileStream.Close();
+            container.Dispose();
 
             if (Game1.bCheckHighscore)
                 CheckHighscore();
@@ -776,6 +777,7 @@ namespace Bubblezoid
 
             streamWriter.Close();
             fileStream.Close();
+            container.Dispose();
 
             Get360Scores();
         }

@@ -1,7 +1,9 @@
 // Stand-in for the XNA Framework's storage device (Microsoft's XNA runs on Windows/DirectX only).
 // The device is always there and its guide completes at once; a container is a folder under the
 // user's home (~/.xna-storage/NAME), or under the folder named by the environment variable XNA_STORAGE.
+// As on the device, a container is open until it is disposed, and one that is open can't be opened again.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 
@@ -9,6 +11,8 @@ namespace Microsoft.Xna.Framework.Storage
 {
     public class StorageDevice
     {
+        internal static readonly HashSet<string> openContainers = new HashSet<string>();
+
         public bool IsConnected { get { return true; } }
 
         public static StorageDevice ShowStorageDeviceGuide() { return new StorageDevice(); }
@@ -25,7 +29,10 @@ namespace Microsoft.Xna.Framework.Storage
             string root = Environment.GetEnvironmentVariable("XNA_STORAGE");
             if (string.IsNullOrEmpty(root))
                 root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".xna-storage");
-            return new StorageContainer(Directory.CreateDirectory(Path.Combine(root, titleName)).FullName);
+            string path = Directory.CreateDirectory(Path.Combine(root, titleName)).FullName;
+            if (!openContainers.Add(path))
+                throw new InvalidOperationException("The container " + titleName + " is already open.");
+            return new StorageContainer(path);
         }
 
         class Completed : IAsyncResult
@@ -38,10 +45,12 @@ namespace Microsoft.Xna.Framework.Storage
         }
     }
 
-    public class StorageContainer
+    public class StorageContainer : IDisposable
     {
         public string Path { get; private set; }
 
         internal StorageContainer(string path) { Path = path; }
+
+        public void Dispose() { StorageDevice.openContainers.Remove(Path); }
     }
 }

@@ -122,9 +122,15 @@ namespace Bubblezoid.Tests
         [Fact]
         public void ScoreNotAboveTheLocalTenthOpensNoSubmit()
         {
-            EndGameWithScore(500);
+            Game1 game = EndGameWithScore(500);
 
             Assert.Null(OpenSubmit());
+            Assert.False(Game1.bCheckHighscore);
+
+            // The next game's score is checked against the local table too
+            Play.Click(game, MenuTests.x, MenuTests.startY);
+            Game1.bEndGame = true;
+            Play.Until(game, () => Game1.menu.bVisible);
             Assert.False(Game1.bCheckHighscore);
         }
     }
