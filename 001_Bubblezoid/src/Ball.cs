@@ -73,7 +73,7 @@ namespace Bubblezoid
             {
                 if (bDropping)
                 {
-                    velocity *= 1.2f;
+                    moveSpeed *= 1.2f;
 
                     if (bEnabled)
                         Destroy();

@@ -123,6 +123,10 @@ namespace Bubblezoid.Tests
             Assert.True(hanging.bDropping);
             Assert.True(Game1.Level.ball[2].bEnabled);
             Assert.Equal(3 * 10 + 20, Game1.myScore);
+            // The dropped ball falls faster and faster
+            float y = hanging.position.Y;
+            Play.Frames(game, 20);
+            Assert.True(hanging.position.Y > y + 100);
         }
 
         [Fact]
