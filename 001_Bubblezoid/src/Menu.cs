@@ -511,10 +511,11 @@ namespace Bubblezoid
                 {
                     Scores s;
                     Vector2 pos;
+                    int row = 0;
                     foreach (Scores score in highscores)
                     {
                         s = score;
-                        pos = new Vector2(200, scoresPosY + (scoresDistance * highscores.IndexOf(s)));
+                        pos = new Vector2(200, scoresPosY + (scoresDistance * row++));
                         spriteBatch.Draw(scoreContainerTex, pos - new Vector2(15, 20), Color.White);
                         scoresFont.DrawString(pos, s.name, Color.White);
                         scoresFont.DrawString(pos + new Vector2(100, 0), s.score.ToString(), Color.White);
@@ -838,7 +839,7 @@ namespace Bubblezoid
             // Check if current score reps a highscore
             if (highscores.Count > 0)
             {
-                if (Game1.myScore > highscores[9].score)
+                if (Game1.myScore > highscores[highscores.Count - 1].score)
                 {
                     submitForm = new Submit();
                     submitForm.Show();
@@ -862,6 +863,7 @@ namespace Bubblezoid
                 request.Referer = "bubblezoid";
                 request.UserAgent = "bubblezoid game";
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                response.Close();
                 Encoding enc = Encoding.GetEncoding(1252);
                 bConnected = true;
                 GetHostIP();

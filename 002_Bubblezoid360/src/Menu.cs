@@ -462,9 +462,10 @@ namespace Bubblezoid
             {
                 if (bConnected)
                 {
+                    int row = 0;
                     foreach (Scores highscore in highscores)
                     {
-                        Vector2 position = new Vector2(200, scoresPosY + (scoresDistance * highscores.IndexOf(highscore)));
+                        Vector2 position = new Vector2(200, scoresPosY + (scoresDistance * row++));
 
                         spriteBatch.Draw(scoreContainerTex, position - new Vector2(15, 20), Color.White);
 
@@ -707,7 +708,7 @@ namespace Bubblezoid
 
             if (highscores.Count > 0)
             {
-                if (Game1.myScore > highscores[9].score)
+                if (Game1.myScore > highscores[highscores.Count - 1].score)
                 {
                     initials = new Initials();
                     Game1.bCheckHighscore = false;
