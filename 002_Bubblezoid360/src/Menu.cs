@@ -643,6 +643,13 @@ namespace Bubblezoid
                 storageDevice = StorageDevice.ShowStorageDeviceGuide();
             }
 
+            // Device selection cancelled
+            if (storageDevice == null)
+            {
+                bConnected = false;
+                return;
+            }
+
             StorageContainer container = storageDevice.OpenContainer("Bubblezoid");
             string containerPath = container.Path;
 
@@ -750,7 +757,7 @@ namespace Bubblezoid
             {
                 StorageDevice device = StorageDevice.EndShowStorageDeviceGuide(result);
 
-                if (device.IsConnected)
+                if (device != null && device.IsConnected)
                 {
                     Save360Scores(device);
                 }
