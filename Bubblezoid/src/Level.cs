@@ -45,10 +45,10 @@ namespace Bubblezoid
         Random random = new Random();
         double secondTimer = 0;
 
-        public Level(GameType type, Difficulty level)
+        public Level(GameType gametype, Difficulty difficulty)
         {
-            gametype = type;
-            difficulty = level;
+            this.gametype = gametype;
+            this.difficulty = difficulty;
 
             grid = new SnapGrid(playArea);
             ballTex = Game1.Content.Load<Texture2D>(@"content\textures\balls");

@@ -154,8 +154,8 @@ namespace Bubblezoid
             {
                 if (initials == null)
                 {
-                    foreach (MenuButton buttons in button)
-                        buttons.Update();
+                    foreach (MenuButton menuButton in button)
+                        menuButton.Update();
                 }
             }
 
@@ -531,31 +531,31 @@ namespace Bubblezoid
 
         private void DrawScoresControls(SpriteBatch spriteBatch)
         {
-            foreach (MenuButton buttons in button)
+            foreach (MenuButton menuButton in button)
             {
-                buttons.Draw(spriteBatch);
+                menuButton.Draw(spriteBatch);
             }
-            Vector2 bPos = new Vector2(button[0].position.X + (button[1].position.X - button[0].position.X)/2 - itemFont.MeasureString(gametype[scoresGametype]).Width/2f, 
+            Vector2 gametypePos = new Vector2(button[0].position.X + (button[1].position.X - button[0].position.X)/2 - itemFont.MeasureString(gametype[scoresGametype]).Width/2f, 
                                        button[0].position.Y + 5);
-            Vector2 dPos = new Vector2(button[2].position.X + (button[3].position.X - button[2].position.X) / 2 - itemFont.MeasureString(difficulty[scoresDifficulty]).Width / 2f, 
+            Vector2 difficultyPos = new Vector2(button[2].position.X + (button[3].position.X - button[2].position.X) / 2 - itemFont.MeasureString(difficulty[scoresDifficulty]).Width / 2f, 
                                        button[2].position.Y + 5);
             if (Game1.bUsingGamepad)
             {
                 if (currentXBoxScoreItem == 0)
                 {
-                    itemFont.DrawString(bPos, gametype[scoresGametype], Color.Gold);
-                    itemFont.DrawString(dPos, difficulty[scoresDifficulty], Color.White);
+                    itemFont.DrawString(gametypePos, gametype[scoresGametype], Color.Gold);
+                    itemFont.DrawString(difficultyPos, difficulty[scoresDifficulty], Color.White);
                 }
                 else
                 {
-                    itemFont.DrawString(bPos, gametype[scoresGametype], Color.White);
-                    itemFont.DrawString(dPos, difficulty[scoresDifficulty], Color.Gold);
+                    itemFont.DrawString(gametypePos, gametype[scoresGametype], Color.White);
+                    itemFont.DrawString(difficultyPos, difficulty[scoresDifficulty], Color.Gold);
                 }
             }
             else
             {
-            itemFont.DrawString(bPos, gametype[scoresGametype], Color.White);
-            itemFont.DrawString(dPos, difficulty[scoresDifficulty], Color.White);
+            itemFont.DrawString(gametypePos, gametype[scoresGametype], Color.White);
+            itemFont.DrawString(difficultyPos, difficulty[scoresDifficulty], Color.White);
             }
         }
 

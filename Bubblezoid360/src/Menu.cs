@@ -172,9 +172,9 @@ namespace Bubblezoid
             {
                 if (initials == null)
                 {
-                    foreach (MenuButton x in button)
+                    foreach (MenuButton menuButton in button)
                     {
-                        x.Update();
+                        menuButton.Update();
                     }
                 }
             }
@@ -484,31 +484,31 @@ namespace Bubblezoid
 
         private void DrawScoresControls(SpriteBatch spriteBatch)
         {
-            foreach (MenuButton x in button)
+            foreach (MenuButton menuButton in button)
             {
-                x.Draw(spriteBatch);
+                menuButton.Draw(spriteBatch);
             }
 
-            Vector2 strSize1 = new Vector2(button[0].position.X + ((button[1].position.X - button[0].position.X) / 2) - itemFont.MeasureString(gametype[scoresGametype]).Width / 2, button[0].position.Y + 5);
-            Vector2 strSize2 = new Vector2(button[2].position.X + ((button[3].position.X - button[2].position.X) / 2) - itemFont.MeasureString(difficulty[scoresDifficulty]).Width / 2, button[2].position.Y + 5);
+            Vector2 gametypePos = new Vector2(button[0].position.X + ((button[1].position.X - button[0].position.X) / 2) - itemFont.MeasureString(gametype[scoresGametype]).Width / 2, button[0].position.Y + 5);
+            Vector2 difficultyPos = new Vector2(button[2].position.X + ((button[3].position.X - button[2].position.X) / 2) - itemFont.MeasureString(difficulty[scoresDifficulty]).Width / 2, button[2].position.Y + 5);
 
             if (Game1.bUsingGamepad)
             {
                 if (currentXBoxScoreItem == 0)
                 {
-                    itemFont.DrawString(strSize1, gametype[scoresGametype], Color.Gold);
-                    itemFont.DrawString(strSize2, difficulty[scoresDifficulty], Color.White);
+                    itemFont.DrawString(gametypePos, gametype[scoresGametype], Color.Gold);
+                    itemFont.DrawString(difficultyPos, difficulty[scoresDifficulty], Color.White);
                 }
                 else
                 {
-                    itemFont.DrawString(strSize1, gametype[scoresGametype], Color.White);
-                    itemFont.DrawString(strSize2, difficulty[scoresDifficulty], Color.Gold);
+                    itemFont.DrawString(gametypePos, gametype[scoresGametype], Color.White);
+                    itemFont.DrawString(difficultyPos, difficulty[scoresDifficulty], Color.Gold);
                 }
             }
             else
             {
-                itemFont.DrawString(strSize1, gametype[scoresGametype], Color.White);
-                itemFont.DrawString(strSize2, difficulty[scoresDifficulty], Color.White);
+                itemFont.DrawString(gametypePos, gametype[scoresGametype], Color.White);
+                itemFont.DrawString(difficultyPos, difficulty[scoresDifficulty], Color.White);
             }
         }
 
@@ -521,9 +521,9 @@ namespace Bubblezoid
         {
             foreach (string str in item)
             {
-                Vector2 strSize = new Vector2(400 - (itemFont.MeasureString(str).Width / 2f), MenuPosY + 20 + (itemDistance * item.IndexOf(str)));
+                Vector2 pos = new Vector2(400 - (itemFont.MeasureString(str).Width / 2f), MenuPosY + 20 + (itemDistance * item.IndexOf(str)));
 
-                itemFont.DrawString(strSize, str, Color.White);            
+                itemFont.DrawString(pos, str, Color.White);            
             }
         }
 
