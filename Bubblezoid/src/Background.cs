@@ -102,7 +102,7 @@ namespace Bubblezoid
                 bubbleID = 0;
         }
 
-        public void Update(Microsoft.Xna.Framework.GameTime gameTime)
+        public void Update(GameTime gameTime)
         {
             // Spawn a new bubble if it is time
             double gameTimeDouble = gameTime.TotalGameTime.TotalMilliseconds;
@@ -124,7 +124,7 @@ namespace Bubblezoid
                     bubble[i].time += bubble[i].timeAdd;
                     bubble[i].velocity.Y *= 1.005f;
                     bubble[i].position += bubble[i].velocity;
-                    bubble[i].position.X += (float)(Math.Sin((double)bubble[i].time)) * bubble[i].waveValue;
+                    bubble[i].position.X += (float)Math.Sin(bubble[i].time) * bubble[i].waveValue;
 
                     // Kill bubbles that go off the top of the screen
                     if (bubble[i].position.Y < -50)

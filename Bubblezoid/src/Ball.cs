@@ -48,7 +48,6 @@ namespace Bubblezoid
         {
             color = ballColor;
             bSuperBall = bsuperball;
-            sourceRect = new Rectangle();
             sourceRect = rect;
             center = new Vector2(rect.Width / 2f, rect.Height / 2f);
             collision.Radius = ((size.X / 2) * scale) - resizeMod;
@@ -204,10 +203,7 @@ namespace Bubblezoid
                 if (Game1.Level.ball[i] == this || !Game1.Level.ball[i].bEnabled)
                     continue;
 
-                BoundingSphere ballCollision = new BoundingSphere();
-                ballCollision = Game1.Level.ball[i].collision;
-
-                        if (collision.Intersects(ballCollision))
+                        if (collision.Intersects(Game1.Level.ball[i].collision))
                         {
                             position -= velocity;
                             velocity = Vector2.Zero;
@@ -358,10 +354,8 @@ namespace Bubblezoid
                 }
                 else
                 {
-                    SnapGrid.GridPoint point = new SnapGrid.GridPoint();
-                    point = Game1.Level.grid.point[gridPointID];
-                    SnapGrid.GridPoint newPoint = new SnapGrid.GridPoint();
-                    newPoint = Game1.Level.grid.point[gridPointID + 16];
+                    SnapGrid.GridPoint point = Game1.Level.grid.point[gridPointID];
+                    SnapGrid.GridPoint newPoint = Game1.Level.grid.point[gridPointID + 16];
 
                     point.bOccupied = false;
                     newPoint.bOccupied = true;

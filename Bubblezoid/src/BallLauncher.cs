@@ -205,9 +205,9 @@ namespace Bubblezoid
             // becomes -70 degrees.
             int d = ((int)(MathHelper.ToDegrees(rotation) + 180) % 360);
             if (d < rotationLimits.X)
-                rotation = MathHelper.ToRadians(((float)rotationLimits.X) - 180f);
+                rotation = MathHelper.ToRadians(rotationLimits.X - 180f);
             else if (d > rotationLimits.Y)
-                rotation = MathHelper.ToRadians(((float)rotationLimits.Y) - 180f);
+                rotation = MathHelper.ToRadians(rotationLimits.Y - 180f);
 
             // With auto-fire, clearing the latch once the cooldown has passed lets a held button
             // keep firing at one shot per cooldown.
@@ -284,19 +284,19 @@ namespace Bubblezoid
             if (degrees <= rotationLimits.X + 5 || degrees >= rotationLimits.Y - 5)
             {
                 if (degrees < rotationLimits.X)
-                    rotation = MathHelper.ToRadians(((float)rotationLimits.X) - 180f);
+                    rotation = MathHelper.ToRadians(rotationLimits.X - 180f);
                 else if (degrees > rotationLimits.Y)
-                    rotation = MathHelper.ToRadians(((float)rotationLimits.Y) - 180f);
-                dir.X = (float)Math.Sin((double)this.rotation);
-                dir.Y = -(float)Math.Cos((double)this.rotation);
+                    rotation = MathHelper.ToRadians(rotationLimits.Y - 180f);
+                dir.X = (float)Math.Sin(this.rotation);
+                dir.Y = -(float)Math.Cos(this.rotation);
                 dir.Normalize();
             }
             else
             {
                 if (Game1.bUsingGamepad)
                 {
-                    dir.X = (float)Math.Sin((double)this.rotation);
-                    dir.Y = -(float)Math.Cos((double)this.rotation);
+                    dir.X = (float)Math.Sin(this.rotation);
+                    dir.Y = -(float)Math.Cos(this.rotation);
                     dir.Normalize();
                 }
                 else
@@ -328,7 +328,7 @@ namespace Bubblezoid
                 Bubblezoid.Game1.SoundManager.RandomBubble();
             currentBall.color = nextBall.color;
             currentBall.bSuper = nextBall.bSuper;
-            currentBall.rect = new Rectangle(nextBall.rect.X, nextBall.rect.Y, nextBall.rect.Width, nextBall.rect.Height);
+            currentBall.rect = nextBall.rect;
             // Resetting the scale restarts the grow-in animation that Draw plays for the newly
             // loaded ball.
             ballScale = 0.1f;

@@ -44,10 +44,8 @@ namespace Bubblezoid
         {
             spriteBatch.Begin(SpriteBlendMode.Additive);
 
-            Vector2 offset = Vector2.Zero;
-
-            spriteBatch.Draw(texture[1], position + offset, sourceRect, Color.White, 0, center, 1, SpriteEffects.None, 0);
-            spriteBatch.Draw(texture[0], position + offset, sourceRect, Color.White, rotation, center, 1, SpriteEffects.None, 0);
+            spriteBatch.Draw(texture[1], position, sourceRect, Color.White, 0, center, 1, SpriteEffects.None, 0);
+            spriteBatch.Draw(texture[0], position, sourceRect, Color.White, rotation, center, 1, SpriteEffects.None, 0);
 
             spriteBatch.End();
 

@@ -509,17 +509,14 @@ namespace Bubblezoid
             {
                 if (bConnected)
                 {
-                    Scores s;
-                    Vector2 pos;
                     int row = 0;
                     foreach (Scores score in highscores)
                     {
-                        s = score;
-                        pos = new Vector2(200, scoresPosY + (scoresDistance * row++));
+                        Vector2 pos = new Vector2(200, scoresPosY + (scoresDistance * row++));
                         spriteBatch.Draw(scoreContainerTex, pos - new Vector2(15, 20), Color.White);
-                        scoresFont.DrawString(pos, s.name, Color.White);
-                        scoresFont.DrawString(pos + new Vector2(100, 0), s.score.ToString(), Color.White);
-                        scoresFont.DrawString(pos + new Vector2(200, 0), s.timestamp.ToString(), Color.White);
+                        scoresFont.DrawString(pos, score.name, Color.White);
+                        scoresFont.DrawString(pos + new Vector2(100, 0), score.score.ToString(), Color.White);
+                        scoresFont.DrawString(pos + new Vector2(200, 0), score.timestamp.ToString(), Color.White);
                     }
                 }
                 else
@@ -695,13 +692,12 @@ namespace Bubblezoid
         {
             // Get the host IP address of the score server
             string url = "http://score-host.example/ipaddress.txt";
-            Encoding enc; ;
             try
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Timeout = 10000;
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                enc = Encoding.GetEncoding(1252);
+                Encoding enc = Encoding.GetEncoding(1252);
                 StreamReader loResponseStream = new StreamReader(response.GetResponseStream(), enc);
                 IPAddress = loResponseStream.ReadToEnd();
                 response.Close();
@@ -797,7 +793,7 @@ namespace Bubblezoid
                 string aLine = reader.ReadLine();
                 string[] sValues = aLine.Split(',');
                 for (int n = 0; n < sValues.Length; n++)
-                    sValues[n] = sValues[n].ToString().Trim();
+                    sValues[n] = sValues[n].Trim();
 
                 Scores singleScore = new Scores();
                 singleScore.name = sValues[0];
@@ -864,7 +860,6 @@ namespace Bubblezoid
                 request.UserAgent = "bubblezoid game";
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 response.Close();
-                Encoding enc = Encoding.GetEncoding(1252);
                 bConnected = true;
                 GetHostIP();
                 GetWebScores();

@@ -39,7 +39,7 @@ namespace Bubblezoid
                     proto.bOccupied = false;
 
                     proto2.pointID = id + 1;
-                    proto2.coord = new Vector2((int)x + 20, (int)y + 33);
+                    proto2.coord = new Vector2(x + 20, y + 33);
                     proto2.bOccupied = false;
 
                     point.Add(proto);

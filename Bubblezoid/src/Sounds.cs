@@ -136,7 +136,7 @@ namespace Bubblezoid
                 UpdateVolume();
             }
 
-            lastScrollValue = (float)ms.ScrollWheelValue;
+            lastScrollValue = ms.ScrollWheelValue;
         }
 
         public void SetMusicVolume(float amount)

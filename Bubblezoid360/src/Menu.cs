@@ -397,7 +397,7 @@ namespace Bubblezoid
             else
                 currentDifficulty = newDifficulty;
 
-            item[2] = "Difficulty: " + difficulty[currentDifficulty].ToString();
+            item[2] = "Difficulty: " + difficulty[currentDifficulty];
         }
 
         private void SetGametype(int newGametype)
@@ -409,7 +409,7 @@ namespace Bubblezoid
             else
                 currentGametype = newGametype;
 
-            item[1] = "Mode: " + gametype[currentGametype].ToString();
+            item[1] = "Mode: " + gametype[currentGametype];
         }
 
         private void SetScoresGametype(int newGametype)
@@ -669,7 +669,7 @@ namespace Bubblezoid
                 string[] line = textLine.Split(',');
 
                 for (int i = 0; i < line.Length; i++)
-                    line[i] = line[i].ToString().Trim();
+                    line[i] = line[i].Trim();
 
                 Scores score;
                 score.name = line[0];
