@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Bubblezoid.Tests
 {
-    // Jobs 1-4, 12, 13, 15 and 18: the title menu, its items and the water-effect checkbox
+    // The title menu, its items, the water-effect checkbox and the pad on the PC
     public class MenuTests
     {
         // Where the mouse stands over each menu item, and over the other controls

@@ -8,7 +8,7 @@ using XnaRectangle = Microsoft.Xna.Framework.Rectangle;
 
 namespace Bubblezoid.Tests
 {
-    // Jobs 5-11 and 14: playing a level
+    // Playing a level
     public class PlayTests
     {
         static Game1 StartLevel(int modeClicks = 0)

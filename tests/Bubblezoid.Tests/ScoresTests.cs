@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Bubblezoid.Tests
 {
-    // Jobs 16 and 17: the online Top 10 and a new high score on the PC, against the score server
-    // stand-in, which the game reaches through http_proxy
+    // The online Top 10 and a new high score on the PC, against the score server stand-in, which
+    // the game reaches through http_proxy
     public class ScoresTests : IDisposable
     {
         static readonly int port = FreePort();

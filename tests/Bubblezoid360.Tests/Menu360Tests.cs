@@ -6,8 +6,8 @@ using Xunit;
 
 namespace Bubblezoid.Tests
 {
-    // The 360 build's menu, driven by the pad stand-in (arrows, Enter = A, Escape = B): jobs 2-5,
-    // 19 and 20
+    // The 360 build's menu, its Top 10 and its initials box, driven by the pad stand-in (arrows,
+    // Enter = A, Escape = B)
     public class Menu360Tests
     {
         static string ScoresFile(int gametype, int difficulty)
