@@ -259,7 +259,7 @@ namespace Bubblezoid
         {
             // A shot is allowed only when the level's ball list is not empty and its last ball has
             // a nonzero targetPosition. An empty list blocks firing entirely.
-            if (Bubblezoid.Game1.Level.ball.Count > 0 && Bubblezoid.Game1.Level.ball[Bubblezoid.Game1.Level.ball.Count - 1].targetPosition != Vector2.Zero)
+            if (Game1.Level.ball.Count > 0 && Game1.Level.ball[Game1.Level.ball.Count - 1].targetPosition != Vector2.Zero)
             {
                 if (!bFiring && currentTime > lastFireTime + fireDelay)
                 {
@@ -314,9 +314,9 @@ namespace Bubblezoid
             // is created.
             if (ballsLeft > 0)
             {
-                Bubblezoid.Game1.SoundManager.PlaySound("launcher");
+                Game1.SoundManager.PlaySound("launcher");
                 Ball ball = new Ball(position, velocity, currentBall.color, currentBall.rect, currentBall.bSuper);
-                Bubblezoid.Game1.Level.ball.Add(ball);
+                Game1.Level.ball.Add(ball);
                 ballsLeft--;
             }
         }
@@ -325,7 +325,7 @@ namespace Bubblezoid
         {
             // The bubble sound plays only while balls remain to load.
             if (ballsLeft > 0)
-                Bubblezoid.Game1.SoundManager.RandomBubble();
+                Game1.SoundManager.RandomBubble();
             currentBall.color = nextBall.color;
             currentBall.bSuper = nextBall.bSuper;
             currentBall.rect = nextBall.rect;

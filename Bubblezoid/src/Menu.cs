@@ -301,7 +301,7 @@ namespace Bubblezoid
                 {
                     if (!bLeftPressed)
                     {
-                        System.Diagnostics.Debug.WriteLine("Pressing Left");
+                        Debug.WriteLine("Pressing Left");
                         bLeftPressed = true;
                         Game1.SoundManager.RandomBubble();
 
